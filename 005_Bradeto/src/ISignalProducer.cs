@@ -1,0 +1,10 @@
+namespace Bradeto
+{
+    /// <summary>
+    /// Internal counterpart of ISignalConsumer, returning one SignalEvent per call.
+    /// </summary>
+    internal interface ISignalProducer
+    {
+        SignalEvent ProduceSignal();
+    }
+}
