@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using Bradeto.Core;
+using Bradeto;
 using Bradeto.Gui;
 
 namespace Bradeto.App

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Bradeto.Core;
+using Bradeto;
 
 namespace Bradeto.App
 {

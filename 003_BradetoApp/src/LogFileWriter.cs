@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
-using Bradeto.Core;
+using Bradeto;
 
 namespace Bradeto.App
 {

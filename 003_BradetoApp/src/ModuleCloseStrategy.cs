@@ -1,5 +1,5 @@
 using System;
-using Bradeto.Core;
+using Bradeto;
 
 namespace Bradeto.App
 {

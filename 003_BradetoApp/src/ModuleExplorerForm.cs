@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using Bradeto.Core;
+using Bradeto;
 using Bradeto.Gui;
 
 namespace Bradeto.App

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Bradeto.Core;
+using Bradeto;
 using System.Diagnostics;
 
 namespace Bradeto.App

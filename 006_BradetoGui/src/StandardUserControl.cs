@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Bradeto.Core;
+using Bradeto;
 
 namespace Bradeto.Gui
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using Bradeto.Core;
+using Bradeto;
 
 namespace Bradeto.Gui
 {

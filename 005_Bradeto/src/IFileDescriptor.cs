@@ -1,0 +1,9 @@
+namespace Bradeto
+{
+    /// <summary>
+    /// One file of a directory listing, as IDirectoryDescriptor.Files gives them.
+    /// </summary>
+    public interface IFileDescriptor
+    {
+    }
+}
