@@ -105,6 +105,9 @@ namespace Bradeto {
 		}
 
 		public void SaveToFile(string aFileName) {
+			using(Stream f = File.Create(aFileName)) {
+				SaveToStream(f);
+			}
 		}
 
 		public void LoadFromFile(string aFileName) {

@@ -186,9 +186,8 @@ namespace Bradeto
 
         public static bool SameOrOneHourApart(this DateTime aDateTime, DateTime aOther)
         {
-            // Despite the name, this returns true only for exactly equal values; times an hour
-            // apart give false.
-            if (aDateTime.Equals(aOther))
+            // Times exactly one hour apart, either way, count as the same.
+            if (aDateTime.Equals(aOther) || Math.Abs((aDateTime - aOther).Ticks) == TimeSpan.TicksPerHour)
             {
                 return true;
             }

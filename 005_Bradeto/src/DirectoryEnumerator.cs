@@ -20,7 +20,7 @@ namespace Bradeto
 		}
 		
     // Files of the directory and all its subdirectories
-		IEnumerable<FileInfo> Files
+		public IEnumerable<FileInfo> Files
 		{
 			
       get

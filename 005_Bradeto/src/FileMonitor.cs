@@ -20,9 +20,7 @@ namespace Bradeto
 
         public string DirectoryName
         {
-            // The file name must contain a backslash, because the folder is taken as the text
-            // before the last one.
-            get { return _FileName.BeforeLast ("\\"); }
+            get { return Path.GetDirectoryName(_FileName); }
         }
 
         public string FileName
@@ -33,9 +31,9 @@ namespace Bradeto
         protected override void DoOpen()
         {
             // The whole folder is watched; the handler filters on the full path.
-            // EnableRaisingEvents is never set here.
             _Watcher = new FileSystemWatcher(this.DirectoryName);
             _Watcher.Changed += new FileSystemEventHandler(_Watcher_Changed);
+            _Watcher.EnableRaisingEvents = true;
             base.DoOpen();
         }
 

@@ -73,7 +73,7 @@ namespace Bradeto
         {
             get
             {
-                yield break;
+                return GetNames(null);
             }
         }
 
@@ -105,6 +105,22 @@ namespace Bradeto
             GetPrivateProfileString(aSectionName, aKeyName, aDefault, temp,
                                      temp.Capacity, this.Name);
             return temp.ToString();
+        }
+
+        [DllImport("kernel32", EntryPoint = "GetPrivateProfileString")]
+        private static extern int GetPrivateProfileNames(string section,
+                 string key, string def, byte[] retVal, int size, string filePath);
+
+        /// <summary>
+        /// A null section asks the profile API for the section names, and a null key for the key
+        /// names of the section, as NUL-separated strings. A StringBuilder would stop at the first
+        /// NUL, so they are read into bytes.
+        /// </summary>
+        internal IEnumerable<string> GetNames(string aSectionName)
+        {
+            byte[] temp = new byte[32768];
+            int length = GetPrivateProfileNames(aSectionName, null, "", temp, temp.Length, this.Name);
+            return Encoding.Default.GetString(temp, 0, length).SubStrings();
         }
   
         #endregion

@@ -59,14 +59,11 @@ namespace Bradeto
 			}
 		}
 		
-		/// <summary>
-		/// This always yields nothing, so Keys is always empty as well.
-		/// </summary>
 		public IEnumerable<String> KeyNames 
 		{
 			get
 			{
-				yield break;
+				return _File.GetNames(_Name);
 			}
 		}
 		

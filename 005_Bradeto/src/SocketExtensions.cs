@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.Sockets;
 namespace Bradeto
 {
@@ -9,10 +10,23 @@ namespace Bradeto
 	public static class SocketExtensions
 	{
 		/// <summary>
-		/// This does nothing. The socket is left as it is.
+		/// Binds the socket to the first free reserved port, counting down from 1023 to 512, as
+		/// rsh clients do. Throws when none is free.
 		/// </summary>
 		public static void BindSystemPort(this Socket s)
 		{
+			for (int lPort = 1023; lPort >= 512; lPort--)
+			{
+				try
+				{
+					s.Bind(new IPEndPoint(IPAddress.Any, lPort));
+					return;
+				}
+				catch (SocketException)
+				{
+				}
+			}
+			throw new SocketException((int)SocketError.AddressAlreadyInUse);
 		}
 	}
 }
