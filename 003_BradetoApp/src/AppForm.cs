@@ -36,6 +36,10 @@ namespace Bradeto.App
         private LogFileWriter _LogFileWriter;
         private SystemMenu _SystemMenu;
         private CommandLine _CommandLine;
+        /// <summary>
+        /// Set while a credential prompt is shown, so the ticks of its modal loop show no other.
+        /// </summary>
+        private bool _Prompting = false;
 
         public AppForm()
         {
@@ -47,7 +51,26 @@ namespace Bradeto.App
             _SystemMenu = new SystemMenu((Form)this);
         }
 
-        
+        /// <summary>
+        /// Applications register their modules here for auto-start and auto-stop, and add their
+        /// recovery strategies.
+        /// </summary>
+        protected ModuleManager ModuleManager
+        {
+            get { return _GlobalModuleManager; }
+        }
+
+        /// <summary>
+        /// The system menu sees each message first, so its entries act; a message it takes goes
+        /// no further.
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            if (_SystemMenu == null || !_SystemMenu.Intercept(ref m))
+            {
+                base.WndProc(ref m);
+            }
+        }
 
         public CommandLine CommandLine
         {
@@ -168,9 +191,9 @@ namespace Bradeto.App
                         {
                             ComputingModule.MasterModule.Close();
                         }
-                        // If ConfirmExit vetoes the close, IsClosing is expected to be false here
-                        // and the form closes.
-                        e.Cancel = ComputingModule.MasterModule.IsClosing;
+                        // If ConfirmExit vetoes the close, the master stays open and so does the
+                        // form.
+                        e.Cancel = !ComputingModule.MasterModule.IsIdle;
                     }
                     if (!e.Cancel)
                     {
@@ -305,11 +328,36 @@ namespace Bradeto.App
             // thread.
             PolledComputingModule.PollAll();
 
+            PromptForCredential();
+
             // The scheduled exit runs after polling, so this tick still completes its module work.
             if (_ExitApplicationScheduled)
             {
                 _ExitApplicationScheduled = false;
                 ExitApplication();
+            }
+        }
+
+        /// <summary>
+        /// Shows a credential form for a pending credential prompt; the form removes the prompt
+        /// when it is disposed, so each prompt is shown once.
+        /// </summary>
+        private void PromptForCredential()
+        {
+            IHasNetworkCredential lRequestor = InteractiveTasks.GetPrompt<IHasNetworkCredential>();
+            if (lRequestor != null && !_Prompting)
+            {
+                _Prompting = true;
+                try
+                {
+                    NetworkCredentialForm lForm = new NetworkCredentialForm();
+                    lForm.Attach(lRequestor);
+                    lForm.DisplayToUser();
+                }
+                finally
+                {
+                    _Prompting = false;
+                }
             }
         }
 

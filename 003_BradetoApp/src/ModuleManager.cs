@@ -33,6 +33,11 @@ namespace Bradeto.App
             _AutoStopModules.Remove(aModule);
         }
 
+        public void AddStrategy(ModuleRecoveryStrategy aStrategy)
+        {
+            _Strategies.Add(aStrategy);
+        }
+
         protected override void DoOpen()
         {
             DeclareOpen();

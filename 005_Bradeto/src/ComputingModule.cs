@@ -800,6 +800,12 @@ namespace Bradeto
                     foreach (ComputingModule child in Children)
                         child.Close();
                 }
+                else if (IsFailed)
+                {
+                    // A failed module closes through DoClose, so that it can be opened again, as
+                    // ModuleCloseStrategy expects.
+                    DeclareClosing();
+                }
                 else if (_Status == ComputingModuleStatus.OpeningParents)
                 {
                     // if this module declared itself OpeningParents, it has not yet attempted to
