@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using NUnit.Framework;
 using System.ComponentModel;
+using CategoryAttribute = System.ComponentModel.CategoryAttribute;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace DiagnosticExplorer.Test
 {
