@@ -38,11 +38,11 @@ namespace Bradeto.App.Gpl
             {
                 switch (e.Severity)
                 {
-                    case GlobalLogSeverity.Critical:
-                    case GlobalLogSeverity.Emergency:
+                    case GlobalLogSeverity.Error:
+                    case GlobalLogSeverity.Fatal:
                         _Sink.LogEvent(EventSeverity.Error, e.Message);
                         break;
-                    case GlobalLogSeverity.Alert:
+                    case GlobalLogSeverity.Warning:
                         _Sink.LogEvent(EventSeverity.Warning, e.Message);
                         break;
                     // All other severities, including any not listed, are logged as Info.
