@@ -291,7 +291,7 @@ namespace Bradeto.App.Test
         public void LogIsAppendedToTheDataFolder()
         {
             FileInfo lLog = FileSystem.DataFile("EventLog.txt");
-            long lLength = lLog.Exists ? lLog.Length : 0;
+            int lLength = lLog.Exists ? File.ReadAllText(lLog.FullName).Length : 0;
 
             TestAppForm f = new TestAppForm();
             f.Show();
@@ -300,7 +300,7 @@ namespace Bradeto.App.Test
             f.Close();
             Pump(() => f.IsDisposed, 3000);
             lLog.Refresh();
-            string lText = File.ReadAllText(lLog.FullName).Substring((int)lLength);
+            string lText = File.ReadAllText(lLog.FullName).Substring(lLength);
             StringAssert.Contains("first entry", lText);
             StringAssert.Contains("second entry", lText);
         }
