@@ -14,8 +14,9 @@ namespace DiagnosticExplorer
         {
             if (_host == null)
             {
-                _host = new ServiceHost(typeof(LogReaderService));
-                _host.Open();
+                ServiceHost host = new ServiceHost(typeof(LogReaderService));
+                host.Open();
+                _host = host;
             }
         }
 

@@ -11,11 +11,12 @@ namespace MacNs
         }
 
         /// <summary>
-        /// Accepts every address, whatever FilterText holds.
+        /// Accepts every MAC name when FilterText is empty, and else the names that match it as a
+        /// regular expression.
         /// </summary>
         public bool Accepts(string s)
         {
-            return true;
+            return string.IsNullOrEmpty(_Filter) || System.Text.RegularExpressions.Regex.IsMatch(s, _Filter);
         }
 
     }

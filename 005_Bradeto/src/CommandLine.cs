@@ -33,8 +33,9 @@ namespace Bradeto
             if (aEntry.StartsWith("/") || aEntry.StartsWith("-"))
             {
                 aEntry = aEntry.Substring(1);
-                aName = aEntry.BeforeFirst("=");
-                aValue = aEntry.AfterFirst("=");
+                // A keyword without "=", such as a Linux program path, has an empty value.
+                aName = aEntry.BeforeFirst("=") ?? aEntry;
+                aValue = aEntry.AfterFirst("=") ?? "";
                 return true;
             }
             else
