@@ -104,8 +104,9 @@ namespace BrightIdeasSoftware
 
         protected override void OnDrawSubItem(DrawListViewSubItemEventArgs e)
         {
-            e.DrawDefault = true;
             base.OnDrawSubItem(e);
+            e.DrawBackground();
+            e.DrawText(TextFormatFlags.VerticalCenter);
             OLVListSubItem subItem = e.SubItem as OLVListSubItem;
             if (subItem != null && subItem.Decoration != null)
                 subItem.Decoration.Draw(this, e.Graphics, e.Bounds);

@@ -115,10 +115,11 @@ namespace MacNs.Test
             MainForm f = new MainForm();
             f.Show();
             ObjectListView lList = (ObjectListView)f.Controls.Find("list", true)[0];
-            Pump(() => lList.Items.Cast<ListViewItem>().Count(i => i.SubItems[1].Text == "Open") >= 4, 5000);
-            string[] lOpen = lList.Items.Cast<ListViewItem>().Where(i => i.SubItems[1].Text == "Open")
+            string[] lModules = { "IpToMacScanner", "HostsFileWriter", "DiagExLogWriter", "DiagExRegistration" };
+            Func<string[]> lOpen = () => lList.Items.Cast<ListViewItem>().Where(i => i.SubItems[1].Text == "Open")
                 .Select(i => ((ComputingModule)i.Tag).GetType().Name).ToArray();
-            CollectionAssert.IsSubsetOf(new[] { "IpToMacScanner", "HostsFileWriter", "DiagExLogWriter", "DiagExRegistration" }, lOpen);
+            Pump(() => lModules.All(m => lOpen().Contains(m)), 5000);
+            CollectionAssert.IsSubsetOf(lModules, lOpen());
             Assert.AreEqual("MacNs", f.Text);
             f.Close();
             Pump(() => f.IsDisposed, 3000);

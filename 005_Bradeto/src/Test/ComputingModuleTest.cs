@@ -97,10 +97,14 @@ namespace Bradeto.Test
             Assert.AreEqual(ComputingModuleStatus.Closed, m.Status);
 
             TestModule n = new TestModule();
-            n.Closing += (s, e) => e.Cancel = true;
+            bool lVeto = true;
+            n.Closing += (s, e) => e.Cancel = lVeto;
             n.Open();
             n.Close();
             Assert.IsTrue(n.IsOpen);
+            lVeto = false;
+            n.Close();
+            Assert.IsFalse(n.IsOpen);
         }
 
         [Test]
