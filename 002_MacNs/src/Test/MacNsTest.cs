@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Bradeto;
+using Bradeto.App.Test;
 using BrightIdeasSoftware;
 using NUnit.Framework;
 
@@ -30,16 +31,6 @@ namespace MacNs.Test
             File.Delete(_Names);
         }
 
-        static void Pump(Func<bool> aDone, int aMilliseconds)
-        {
-            DateTime lLimit = DateTime.Now.AddMilliseconds(aMilliseconds);
-            while (!aDone() && DateTime.Now < lLimit)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
-
         [Test]
         public void ScannerNamesTheAddressesOfTheSubnet()
         {
@@ -52,9 +43,9 @@ namespace MacNs.Test
                 lScanner.Open();
                 // The first sweep goes on from payload to payload; it ends when the delay grows.
                 lScanner.Poll();
-                Pump(() => lScanner.Delay == 5.Seconds(), 10000);
+                AppFormTest.Pump(() => lScanner.Delay == 5.Seconds(), 10000);
                 lScanner.Close();
-                Pump(() => !lScanner.IsClosing, 2000);
+                AppFormTest.Pump(() => !lScanner.IsClosing, 2000);
 
                 string[] lLines = lDatabase.AsHostsFile().Trim().Split('\n').Select(l => l.Trim()).OrderBy(l => l).ToArray();
                 Assert.AreEqual(new[] { "127.0.0.1 MAC020000000001", "127.0.0.1 printer", "127.0.0.2 MAC020000000002" }, lLines);
@@ -118,11 +109,11 @@ namespace MacNs.Test
             string[] lModules = { "IpToMacScanner", "HostsFileWriter", "DiagExLogWriter", "DiagExRegistration" };
             Func<string[]> lOpen = () => lList.Items.Cast<ListViewItem>().Where(i => i.SubItems[1].Text == "Open")
                 .Select(i => ((ComputingModule)i.Tag).GetType().Name).ToArray();
-            Pump(() => lModules.All(m => lOpen().Contains(m)), 5000);
+            AppFormTest.Pump(() => lModules.All(m => lOpen().Contains(m)), 5000);
             CollectionAssert.IsSubsetOf(lModules, lOpen());
             Assert.AreEqual("MacNs", f.Text);
             f.Close();
-            Pump(() => f.IsDisposed, 3000);
+            AppFormTest.Pump(() => f.IsDisposed, 3000);
             Assert.IsTrue(f.IsDisposed);
         }
     }

@@ -197,7 +197,7 @@ namespace Bradeto.App.Test
     [TestFixture]
     public class AppFormTest
     {
-        static void Pump(Func<bool> aDone, int aMilliseconds)
+        public static void Pump(Func<bool> aDone, int aMilliseconds)
         {
             DateTime lLimit = DateTime.Now.AddMilliseconds(aMilliseconds);
             while (!aDone() && DateTime.Now < lLimit)

@@ -13,11 +13,12 @@ namespace Bradeto.Test
         [Test]
         public void CommandLineSeparatesNamedAndUnnamedArguments()
         {
-            CommandLine c = new CommandLine(new[] { "/subnet=10.0.0.", "-hosts=a=b", "file.txt" });
+            CommandLine c = new CommandLine(new[] { "/usr/bin/program.exe", "/subnet=10.0.0.", "-hosts=a=b", "file.txt" });
             Assert.AreEqual("10.0.0.", c.GetNamedArgument("subnet"));
             Assert.AreEqual("a=b", c.GetNamedArgument("hosts"));
             string lValue;
             Assert.IsFalse(c.FindNamedArgument("file.txt", out lValue));
+            Assert.AreEqual("", c.GetNamedArgument("usr/bin/program.exe"));
             Assert.Throws<Exception>(() => c.GetNamedArgument("missing"));
         }
 
