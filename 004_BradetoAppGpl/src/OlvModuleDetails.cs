@@ -7,13 +7,12 @@ namespace Bradeto.App.Gpl
     /// </summary>
     public static class OlvModuleDetails
     {
-        public static PropertyDialog Open(ComputingModule aModule)
+        public static void Open(ComputingModule aModule)
         {
             PropertyDialog lDialog = new PropertyDialog();
             lDialog.Text = aModule.Name;
             lDialog.ShowReadonlyObject(aModule);
             lDialog.Show();
-            return lDialog;
         }
     }
 }

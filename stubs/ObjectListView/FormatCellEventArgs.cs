@@ -20,17 +20,15 @@ namespace BrightIdeasSoftware
 
     public class FormatCellEventArgs : EventArgs
     {
-        public FormatCellEventArgs(int columnIndex, object model, ListViewItem item, OLVListSubItem subItem)
+        public FormatCellEventArgs(int columnIndex, object model, OLVListSubItem subItem)
         {
             ColumnIndex = columnIndex;
             Model = model;
-            Item = item;
             SubItem = subItem;
         }
 
         public int ColumnIndex { get; private set; }
         public object Model { get; private set; }
-        public ListViewItem Item { get; private set; }
         public OLVListSubItem SubItem { get; private set; }
     }
 }

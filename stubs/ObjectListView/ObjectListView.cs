@@ -91,7 +91,7 @@ namespace BrightIdeasSoftware
                 if (AlternateRowBackColor != Color.Empty && Items.Count % 2 == 1)
                     subItem.BackColor = AlternateRowBackColor;
                 if (UseCellFormatEvents && FormatCell != null)
-                    FormatCell(this, new FormatCellEventArgs(i, model, item, subItem));
+                    FormatCell(this, new FormatCellEventArgs(i, model, subItem));
             }
             return item;
         }
