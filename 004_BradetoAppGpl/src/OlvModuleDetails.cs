@@ -3,16 +3,18 @@ using Bradeto.Gui;
 namespace Bradeto.App.Gpl
 {
     /// <summary>
-    /// Shows the details of a module: its properties, with their categories and descriptions.
+    /// Shows the details of a module modally: its properties, with their categories and descriptions.
     /// </summary>
     public static class OlvModuleDetails
     {
         public static void Open(ComputingModule aModule)
         {
-            PropertyDialog lDialog = new PropertyDialog();
-            lDialog.Text = aModule.Name;
-            lDialog.ShowReadonlyObject(aModule);
-            lDialog.Show();
+            using (PropertyDialog lDialog = new PropertyDialog())
+            {
+                lDialog.Text = aModule.Name;
+                lDialog.ShowReadonlyObject(aModule);
+                lDialog.ShowDialog();
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the ObjectListView library (namespace BrightIdeasSoftware), written from the calls
 // that OlvModuleChildren makes: a ListView in details view whose rows show the aspects of a list
-// of objects, with a FormatCell event whose decorations are drawn over their cells.
+// of objects, selected rows in the highlight colours, with a FormatCell event whose decorations are
+// drawn over their cells.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -105,8 +106,16 @@ namespace BrightIdeasSoftware
         protected override void OnDrawSubItem(DrawListViewSubItemEventArgs e)
         {
             base.OnDrawSubItem(e);
-            e.DrawBackground();
-            e.DrawText(TextFormatFlags.VerticalCenter);
+            if (e.Item.Selected)
+            {
+                e.Graphics.FillRectangle(SystemBrushes.Highlight, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.SubItem.Text, e.SubItem.Font, e.Bounds, SystemColors.HighlightText, TextFormatFlags.VerticalCenter);
+            }
+            else
+            {
+                e.DrawBackground();
+                e.DrawText(TextFormatFlags.VerticalCenter);
+            }
             OLVListSubItem subItem = e.SubItem as OLVListSubItem;
             if (subItem != null && subItem.Decoration != null)
                 subItem.Decoration.Draw(this, e.Graphics, e.Bounds);

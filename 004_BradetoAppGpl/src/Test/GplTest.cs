@@ -41,9 +41,15 @@ namespace Bradeto.App.Gpl.Test
                 Assert.AreEqual("Closed", lList.Items[1].SubItems[1].Text);
 
                 List<string> lBoxes = new List<string>();
+                List<string> lDetails = new List<string>();
                 System.Windows.Forms.Timer lCloser = new System.Windows.Forms.Timer { Interval = 100 };
                 lCloser.Tick += (s, e) =>
                 {
+                    foreach (PropertyDialog lDialog in Application.OpenForms.OfType<PropertyDialog>().ToList())
+                    {
+                        lDetails.Add(lDialog.Text);
+                        ((Button)lDialog.Controls.Find("button_OK", true)[0]).PerformClick();
+                    }
                     foreach (Form lBox in Application.OpenForms.Cast<Form>().Where(x => x.Text == "Module Manager").ToList())
                     {
                         lBoxes.Add(lBox.Controls.Cast<Control>().Select(x => x.Text).FirstOrDefault(x => x.Contains(":")) ?? "");
@@ -67,9 +73,8 @@ namespace Bradeto.App.Gpl.Test
 
                 lList.Items[1].Selected = true;
                 c.DetailSelected();
-                PropertyDialog lDetails = Application.OpenForms.OfType<PropertyDialog>().Single();
-                Assert.AreEqual(b.Name, lDetails.Text);
-                lDetails.Dispose();
+                Assert.AreEqual(new[] { b.Name }, lDetails);
+                Assert.IsEmpty(Application.OpenForms.OfType<PropertyDialog>());
                 lCloser.Dispose();
             }
         }
