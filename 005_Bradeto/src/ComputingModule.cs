@@ -873,11 +873,13 @@ namespace Bradeto
         protected internal void DeclareOpen()
         {
             Status = ComputingModuleStatus.Open;
+            RecomputeStatus();
         }
 
         protected void DeclareClosed()
         {
             Status = ComputingModuleStatus.Closed;
+            RecomputeStatus();
         }
 
 

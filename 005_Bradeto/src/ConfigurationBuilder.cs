@@ -142,9 +142,9 @@ namespace Bradeto
                     Debug.Assert (ANode != null);
                     Debug.Assert (ANode.Name != null);
                     Debug.Assert (ATarget != null);
-                    Debug.Assert (ATarget.OwnerDocument != null);
+                    Debug.Assert ((ATarget.OwnerDocument ?? ATarget as XmlDocument) != null);
                     Debug.Assert(ANode.ParentNode.Name == ATarget.Name);
-                    ANewNode = ATarget.AppendChild(ATarget.OwnerDocument.CreateElement(ANode.Name));
+                    ANewNode = ATarget.AppendChild((ATarget.OwnerDocument ?? (XmlDocument)ATarget).CreateElement(ANode.Name));
                 }
 
                 ATextNode = GetTextElement(ANode);

@@ -63,6 +63,8 @@ namespace Bradeto
 			if(_Current == null)
 			{
 				_Current = Pop();
+				if(_Current != null)
+					_Current.Started = true;
 				// Process is called even when Pop returned null, so overrides must handle a null
 				// job.
 				Process(_Current);

@@ -11,6 +11,7 @@ namespace Bradeto.Test
     public class TestModule : SimpleComputingModule
     {
         public bool HoldClose;
+        public bool HoldOpen;
 
         public TestModule(params ComputingModule[] aParents)
         {
@@ -18,10 +19,28 @@ namespace Bradeto.Test
                 AddParent(p);
         }
 
+        protected override void DoOpen()
+        {
+            if (!HoldOpen)
+                DeclareOpen();
+        }
+
+        /// <summary>
+        /// A held open can't be aborted: the module stays Opening.
+        /// </summary>
+        protected override void DoAbortOpen()
+        {
+        }
+
         protected override void DoClose()
         {
             if (!HoldClose)
                 DeclareClosed();
+        }
+
+        public void FinishOpen()
+        {
+            DeclareOpen();
         }
 
         public void FinishClose()
@@ -86,6 +105,28 @@ namespace Bradeto.Test
             lChild.Open();
             Assert.IsTrue(lParent.IsOpen);
             Assert.IsTrue(lChild.IsOpen);
+        }
+
+        [Test]
+        public void RequestsMadeWhileClosingOrOpeningRunAfterwards()
+        {
+            TestModule m = new TestModule { HoldClose = true };
+            m.Open();
+            m.Close();
+            m.Open();
+            Assert.AreEqual(ComputingModuleStatus.Closing, m.Status);
+            m.FinishClose();
+            Assert.IsTrue(m.IsOpen);
+            // A held module left open would hold the master's close later.
+            m.HoldClose = false;
+            m.Close();
+
+            TestModule n = new TestModule { HoldOpen = true };
+            n.Open();
+            n.Close();
+            Assert.AreEqual(ComputingModuleStatus.Opening, n.Status);
+            n.FinishOpen();
+            Assert.AreEqual(ComputingModuleStatus.Closed, n.Status);
         }
 
         [Test]
@@ -367,6 +408,24 @@ namespace Bradeto.Test
             lProcessor.Poll();
             Assert.AreEqual("ab", lProcessor.Done);
             Assert.IsTrue(lProcessor.IsOpen);
+        }
+
+        [Test]
+        public void EachJobIsStartedBeforeItIsComplete()
+        {
+            JobQueue<TestJob> lQueue = new JobQueue<TestJob>();
+            TestJobProcessor lProcessor = new TestJobProcessor();
+            lProcessor.Attach(lQueue);
+            TestJob a = new TestJob { Name = "a" };
+            string lTrace = "";
+            a.StartedChanged += (s, e) => lTrace += "S";
+            a.CompleteChanged += (s, e) => lTrace += "C";
+            lQueue.Push(a);
+
+            lProcessor.Open();
+            lProcessor.Poll();
+            lProcessor.Poll();
+            Assert.AreEqual("SC", lTrace);
         }
     }
 }

@@ -264,6 +264,26 @@ namespace Bradeto.Test
         }
 
         [Test]
+        public void ConfigurationBuilderMergesLaterFilesOverTheFirst()
+        {
+            string lFirst = Path.GetTempFileName();
+            string lSecond = Path.GetTempFileName();
+            string lMerged = Path.GetTempFileName();
+            File.WriteAllText(lFirst, "<configuration><appSettings><add key='color' value='red'/><add key='size' value='10'/></appSettings></configuration>");
+            File.WriteAllText(lSecond, "<configuration><appSettings><add key='color' value='blue'/><add key='shape' value='round'/></appSettings></configuration>");
+            ConfigurationBuilder b = new ConfigurationBuilder(lFirst);
+            b.Add(lSecond);
+            b.Save(lMerged);
+            XmlDocument d = new XmlDocument();
+            d.Load(lMerged);
+            Assert.AreEqual(1, d.SelectNodes("/configuration").Count);
+            Assert.AreEqual(new[] { "color=blue", "size=10", "shape=round" },
+                d.SelectNodes("//add").Cast<XmlElement>().Select(x => x.GetAttribute("key") + "=" + x.GetAttribute("value")).ToArray());
+            foreach (string lName in new[] { lFirst, lSecond, lMerged })
+                File.Delete(lName);
+        }
+
+        [Test]
         public void EncapsulationGivesItsObjectUntilDisposed()
         {
             Encapsulation<string> e = new Encapsulation<string>("text");
