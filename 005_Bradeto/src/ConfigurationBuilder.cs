@@ -142,9 +142,11 @@ namespace Bradeto
                     Debug.Assert (ANode != null);
                     Debug.Assert (ANode.Name != null);
                     Debug.Assert (ATarget != null);
-                    Debug.Assert ((ATarget.OwnerDocument ?? ATarget as XmlDocument) != null);
+                    // The target is the document itself when the first file is merged into it.
+                    XmlDocument ADocument = ATarget as XmlDocument ?? ATarget.OwnerDocument;
+                    Debug.Assert (ADocument != null);
                     Debug.Assert(ANode.ParentNode.Name == ATarget.Name);
-                    ANewNode = ATarget.AppendChild((ATarget.OwnerDocument ?? (XmlDocument)ATarget).CreateElement(ANode.Name));
+                    ANewNode = ATarget.AppendChild(ADocument.CreateElement(ANode.Name));
                 }
 
                 ATextNode = GetTextElement(ANode);
