@@ -171,7 +171,17 @@ namespace Bradeto
                 m.StatusChanged += new ComputingModuleStatusChangedEventHandler( HandleParentStatusChanged );
 
                 // parallel addition in the parent
-                m.AddChild(this);
+                try
+                {
+                    m.AddChild(this);
+                }
+                catch
+                {
+                    // rollback, so that the parent the child rejects is not kept on this side
+                    m.StatusChanged -= new ComputingModuleStatusChangedEventHandler( HandleParentStatusChanged );
+                    _Parents.Remove( m );
+                    throw;
+                }
             }
         }
 

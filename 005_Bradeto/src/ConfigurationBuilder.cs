@@ -38,9 +38,10 @@ namespace Bradeto
         /// </summary>
         public void Add(string AFileName)
         {
-            // The stream is not closed after loading; FileShare.ReadWrite lets the file be opened
+            // The stream is closed after loading; FileShare.ReadWrite lets the file be opened
             // even while another process is writing it.
-            Add(new FileStream(AFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
+            using (FileStream AFile = new FileStream(AFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                Add(AFile);
         }
 
         /// <summary>

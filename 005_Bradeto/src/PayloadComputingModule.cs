@@ -9,11 +9,11 @@ namespace Bradeto
 	public abstract class PayloadComputingModule : PolledComputingModule
 	{
                 /// <summary>
-                /// This is captured once, when the type is first used, from the thread that touches
-                /// it first. If that thread has no SynchronizationContext the field is null, and
-                /// the Send and Post calls below then fail.
+                /// This is captured from the polling thread each time a payload thread starts. A
+                /// thread with no SynchronizationContext gets the default one, which runs Send at
+                /// once and Post on the thread pool.
                 /// </summary>
-                private static SynchronizationContext _MainThread = SynchronizationContext.Current;
+                private SynchronizationContext _MainThread;
                 private bool _PayloadPending;
 		private bool _Asynchronous; // Is this item synchronous or asynchronous?
 		private bool _Asap;
@@ -140,6 +140,7 @@ namespace Bradeto
 					_PayloadPending = true;
 					if(_Asynchronous)
 					{
+						_MainThread = SynchronizationContext.Current ?? new SynchronizationContext();
 						_Thread = new Thread(PayloadThread);
 						_Thread.Start();
 					}

@@ -67,8 +67,8 @@ namespace Bradeto
         if(available > 0)
         {
           Byte[] message = new byte[available];
-          // Read may return fewer bytes than asked for, and the rest of the array then stays zero.
-          _Port.Read(message, 0, available);
+          // Read may return fewer bytes than asked for, so the message is cut to what was read.
+          Array.Resize(ref message, _Port.Read(message, 0, available));
           return message;
         }
       }

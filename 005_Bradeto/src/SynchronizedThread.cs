@@ -83,9 +83,11 @@ namespace Bradeto
 		}
 
 		/// <summary>
-		/// The synchronization context serving to run completion functions back in the main thread.
+		/// The synchronization context serving to run completion functions back in the main thread,
+		/// captured by <see cref="Run"/>. A thread with no context gets the default one, which runs
+		/// the call-backs in the pooled thread.
 		/// </summary>
-		private static SynchronizationContext _MainThread = SynchronizationContext.Current;
+		private SynchronizationContext _MainThread;
 
 		/// <summary>
 		/// Finish the processing in the UI thread with <see cref="DoReportComplete"/>.
@@ -105,8 +107,8 @@ namespace Bradeto
 		/// <param name="unused">This parameter is unused.</param>
 		private void Payload(object unused)
 		{
-			// Every Send goes to the context captured when this type was first initialized, so
-			// that first use must happen on the UI thread.
+			// Every Send goes to the context captured by Run, so Run must be called from the UI
+			// thread.
 			try
 			{
 				// The inner try turns an exception from the payload or from the success report
@@ -141,6 +143,7 @@ namespace Bradeto
 		{
 			// Returns at once; each call queues another run, so two calls may execute DoPayload
 			// concurrently.
+			_MainThread = SynchronizationContext.Current ?? new SynchronizationContext();
 			ThreadPool.QueueUserWorkItem(new WaitCallback(Payload));
 		}
 	}

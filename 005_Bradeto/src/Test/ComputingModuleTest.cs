@@ -180,12 +180,19 @@ namespace Bradeto.Test
         }
 
         [Test]
-        public void CircularRelationsAreRejected()
+        public void InvalidRelationsAreRejected()
         {
             TestModule a = new TestModule();
             TestModule b = new TestModule(a);
             Assert.Throws<ComputingModuleFailure>(() => a.AddParent(b));
             Assert.Throws<ComputingModuleFailure>(() => a.AddChild(a));
+
+            // An open module can't get a parent; the rejected parent is not kept on its side.
+            b.Open();
+            TestModule c = new TestModule();
+            Assert.Throws<ComputingModuleFailure>(() => b.AddParent(c));
+            CollectionAssert.DoesNotContain(b.Parents, c);
+            a.Close();
         }
     }
 
@@ -328,6 +335,16 @@ namespace Bradeto.Test
         }
     }
 
+    public class TestSynchronizedThread : SynchronizedThread
+    {
+        public string Trace = "";
+
+        protected override void DoPayload() { Trace += "P"; }
+        protected override void DoReportFailure(Exception aFailure) { Trace += "E"; }
+        protected override void DoReportSuccess() { Trace += "S"; }
+        protected override void DoReportComplete() { Trace += "C"; }
+    }
+
     [TestFixture]
     public class PayloadComputingModuleTest
     {
@@ -363,6 +380,27 @@ namespace Bradeto.Test
                 Assert.IsTrue(m.IsFailed);
                 StringAssert.Contains("payload failed", m.Failure.Message);
             }
+        }
+
+        [Test]
+        public void PayloadsStartedWithoutAContextStillFinish()
+        {
+            TestPayloadModule m = new TestPayloadModule(true);
+            TestSynchronizedThread t = null;
+            Thread lStarter = new Thread(() =>
+            {
+                m.Open();
+                m.Poll();
+                t = new TestSynchronizedThread();
+                t.Run();
+            });
+            lStarter.Start();
+            lStarter.Join();
+            DateTime lLimit = 5.Seconds().FromNow();
+            while (!(m.Trace.EndsWith("F") && t.Trace.EndsWith("C")) && !lLimit.Reached())
+                Thread.Sleep(10);
+            Assert.AreEqual("IPF", m.Trace);
+            Assert.AreEqual("PSC", t.Trace);
         }
     }
 
