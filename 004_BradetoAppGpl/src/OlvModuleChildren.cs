@@ -199,6 +199,11 @@ namespace Bradeto.App.Gpl
 
         protected override void Dispose(bool disposing)
         {
+            // The module outlives this control, so its handler is removed here.
+            if (disposing && (_Module != null))
+            {
+                _Module.ChildStatusChanged -= new EventHandler(_Module_ChildStatusChanged);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -24,6 +24,7 @@ namespace Bradeto.App.Gpl.Test
             TestModule a = new TestModule(p);
             TestModule b = new TestModule(p);
             b.Open();
+            ObjectListView lList;
             using (Form f = new Form())
             {
                 OlvModuleChildren c = new OlvModuleChildren { Dock = DockStyle.Fill };
@@ -31,7 +32,7 @@ namespace Bradeto.App.Gpl.Test
                 c.Module = p;
                 f.Show();
                 Application.DoEvents();
-                ObjectListView lList = (ObjectListView)c.Controls.Find("list", true)[0];
+                lList = (ObjectListView)c.Controls.Find("list", true)[0];
                 Assert.AreEqual(new[] { "Closed", "Open" }, lList.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text).ToArray());
                 NamedDescriptionDecoration lDecoration = (NamedDescriptionDecoration)((OLVListSubItem)lList.Items[1].SubItems[0]).Decoration;
                 Assert.AreEqual("Running", lDecoration.ImageName);
@@ -77,6 +78,12 @@ namespace Bradeto.App.Gpl.Test
                 Assert.IsEmpty(Application.OpenForms.OfType<PropertyDialog>());
                 lCloser.Dispose();
             }
+
+            // The disposed list no longer follows the module.
+            TestModule d = new TestModule(p);
+            d.Open();
+            Assert.IsFalse(lList.Items.Cast<ListViewItem>().Any(i => i.Tag == d));
+            d.Close();
         }
     }
 
