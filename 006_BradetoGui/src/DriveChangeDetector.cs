@@ -19,7 +19,11 @@ namespace Bradeto.Gui
 
 		protected override void DoClose()
 		{
-			// The form is dropped without unsubscribing or disposing it.
+			if (_Form != null)
+			{
+				_Form.WndProcMessageArrived -= new WndProcCallback(_Form_WndProcMessageArrived);
+				_Form.Dispose();
+			}
 			_Form = null;
 			base.DeclareClosed();
 		}

@@ -42,9 +42,8 @@ namespace Bradeto.Gui
 		}
 		private void drag_MouseDown(MouseEventArgs e)
 		{
-			// The press is recorded for every button except a left press while AllowDragStart is
-			// false.
-			if (!(!_AllowDragStart && e.Button == MouseButtons.Left))
+			// Only a left press is recorded, and only while AllowDragStart is true.
+			if (_AllowDragStart && e.Button == MouseButtons.Left)
 			{
 				_LastMouseDown = e;
 			}

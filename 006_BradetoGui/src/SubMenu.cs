@@ -34,18 +34,18 @@ namespace Bradeto.Gui
 			{
 				if (_ParentItem != value)
 				{
+					// The previous parent no longer calls DoRedraw.
+					if (_ParentItem != null)
+						_ParentItem.DropDownOpening -= new EventHandler(_ParentItem_DropDownOpening);
 					_ParentItem = value;
 
 					if (_ParentItem != null)
 					{
+						if (_ParentMenu != null)
+							_ParentMenu.Opening -= new CancelEventHandler(_ParentMenu_Opening);
 						_ParentMenu = null;
 
-						// Each new parent gets another anonymous handler that is never removed, so
-						// a previous parent keeps calling DoRedraw.
-						_ParentItem.DropDownOpening += delegate(object sender, EventArgs e)
-						{
-							DoRedraw();
-						};
+						_ParentItem.DropDownOpening += new EventHandler(_ParentItem_DropDownOpening);
 					}
 
 					// Runs on every change, including to null; DoBuildMenu then skips building
@@ -66,15 +66,16 @@ namespace Bradeto.Gui
 			{
 				if (_ParentMenu != value)
 				{
+					if (_ParentMenu != null)
+						_ParentMenu.Opening -= new CancelEventHandler(_ParentMenu_Opening);
 					_ParentMenu = value;
 
 					if (_ParentMenu != null)
 					{
+						if (_ParentItem != null)
+							_ParentItem.DropDownOpening -= new EventHandler(_ParentItem_DropDownOpening);
 						_ParentItem = null;
-							_ParentMenu.Opening += delegate(object sender, CancelEventArgs e)
-							{
-								DoRedraw();
-							};
+						_ParentMenu.Opening += new CancelEventHandler(_ParentMenu_Opening);
 					}
 
 					DoBuildMenu();
@@ -93,6 +94,16 @@ namespace Bradeto.Gui
 
 		protected virtual void OnBuildMenu(EventArgs e)
 		{
+		}
+
+		void _ParentItem_DropDownOpening(object sender, EventArgs e)
+		{
+			DoRedraw();
+		}
+
+		void _ParentMenu_Opening(object sender, CancelEventArgs e)
+		{
+			DoRedraw();
 		}
 
 		protected void DoRedraw()

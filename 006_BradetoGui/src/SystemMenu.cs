@@ -59,10 +59,10 @@ namespace Bradeto.Gui
 			// they stay below 0xF000 until about 61,000 entries.
 			lId = _NextId++;
 			l = new SystemMenuItem();
-			// Registered before the native append, so a failed append still leaves the entry in
-			// the dispatch table.
+			// Registered before the native append, and taken out of the dispatch table again when
+			// the append fails.
 			_Handlers.Add(lId, l);
-			this.AppendMenu(lId, aText);
+			if (!this.AppendMenu(lId, aText)) _Handlers.Remove(lId);
 			return l;
 		}
 
