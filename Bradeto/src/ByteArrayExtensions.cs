@@ -42,14 +42,14 @@ namespace Bradeto
         public static string HexDump(this byte[] s, int aLineLength)
         {
             int lCounter = 0;
-            int LLength = s.Length;
+            int lLength = s.Length;
             StringBuilder b = new StringBuilder();
-            while (lCounter < LLength)
+            while (lCounter < lLength)
             {
                 int lEndCounter = lCounter + aLineLength;
-                if (lEndCounter > LLength)
+                if (lEndCounter > lLength)
                 {
-                    lEndCounter = LLength;
+                    lEndCounter = lLength;
                 }
                 // The full line width is passed, so the last short line is padded and the text
                 // column stays aligned; for example, 20 bytes at width 16 give a second line of 4

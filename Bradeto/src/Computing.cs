@@ -80,12 +80,12 @@ namespace Bradeto {
 			_Current = null;
 			if(More) GobbleNextSymbol();
 			else {
-				// 0x10000 serves as the end-of-input type, so GobbleNextSymbol must never report
-				// it for a real symbol, or enumeration stops early.
-				_CurrentType = 0x10000;
+				// LexicalToken.Eof serves as the end-of-input type, so GobbleNextSymbol must never
+				// report it for a real symbol, or enumeration stops early.
+				_CurrentType = LexicalToken.Eof;
 				_CurrentRepresentation = null;
 			}
-			return _CurrentType != 0x10000;
+			return _CurrentType != LexicalToken.Eof;
 		}
 
 		void System.Collections.IEnumerator.Reset() {

@@ -777,8 +777,8 @@ namespace Bradeto
                     // Opening spreads upward. Each parent is asked to open, which in turn opens
                     // its own parents. This module moves from OpeningParents to Opening only once
                     // RecomputeStatus sees all of them open.
-                    foreach (ComputingModule child in Parents)
-                        child.Open();
+                    foreach (ComputingModule parent in Parents)
+                        parent.Open();
                 }
                 else if (IsClosing)
                     _OpenRequested = true;

@@ -10,30 +10,30 @@ namespace Bradeto
         /// </summary>
         static string CombinePaths(DirectoryInfo aBase, params string[] parts)
         {
-            string lPart = aBase == null ? null : aBase.FullName;
-            foreach (string lPart2 in parts)
+            string lPath = aBase == null ? null : aBase.FullName;
+            foreach (string lPart in parts)
             {
-                if (!string.IsNullOrEmpty(lPart2))
+                if (!string.IsNullOrEmpty(lPart))
                 {
-                    if (lPart == null)
+                    if (lPath == null)
                     {
-                        lPart = lPart2;
+                        lPath = lPart;
                     }
                     else
                     {
                         // Path.Combine discards what came before a rooted part, so an absolute
                         // part replaces the path built so far.
-                        lPart = Path.Combine(lPart, lPart2);
+                        lPath = Path.Combine(lPath, lPart);
                     }
                 }
             }
-            if (lPart == null)
+            if (lPath == null)
             {
                 return string.Empty;
             }
             else
             {
-                return lPart;
+                return lPath;
             }
         }
 

@@ -63,8 +63,7 @@ namespace Bradeto
             {
                 foreach (string SectionName in SectionNames)
                 {
-                    IniSection Section = this.Section(SectionName);
-                    yield return Section;
+                    yield return this.Section(SectionName);
                 }
             }
         }

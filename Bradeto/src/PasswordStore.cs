@@ -46,10 +46,10 @@ namespace Bradeto
         return null;
 			else
 			{
-				string oldsalt;
+				string description;
 				// The salt uses the user name read from the file, so it has to match the name that
 				// was used when the password was stored.
-				return new NetworkCredential(username, DpApi.Decrypt(encPassword,SaltFor(aService,username),out oldsalt ), domain);
+				return new NetworkCredential(username, DpApi.Decrypt(encPassword,SaltFor(aService,username),out description ), domain);
 			}
     }
 

@@ -16,7 +16,7 @@ namespace Bradeto
                 private SynchronizationContext _MainThread;
                 private bool _PayloadPending;
 		private bool _Asynchronous; // Is this item synchronous or asynchronous?
-		private bool _Asap;
+		private bool _FastReschedule;
 		private Exception _ThreadException;
 		private Thread _Thread;
 
@@ -51,12 +51,12 @@ namespace Bradeto
 		{
 			get
 			{
-				return _Asap;
+				return _FastReschedule;
 			}
 
 			protected set
 			{
-				_Asap = value;
+				_FastReschedule = value;
 			}
 		}
 		#endregion
@@ -205,7 +205,7 @@ namespace Bradeto
 				FinalizePayload();
 				// FastReschedule only applies to asynchronous runs. In synchronous mode
 				// DoFinalizePayload is already running inside DoPoll.
-				if(_Asynchronous && _Asap && IsOpen)
+				if(_Asynchronous && _FastReschedule && IsOpen)
 					DoPoll();
 			}
 			catch(Exception e)
