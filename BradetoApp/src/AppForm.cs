@@ -48,7 +48,7 @@ namespace Bradeto.App
             // FileSystem.DataFile.
             _LogFileWriter = new LogFileWriter("EventLog.txt");
             _GlobalModuleManager = new ModuleManager();
-            _SystemMenu = new SystemMenu((Form)this);
+            _SystemMenu = new SystemMenu(this);
         }
 
         /// <summary>

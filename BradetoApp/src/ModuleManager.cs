@@ -89,20 +89,17 @@ namespace Bradeto.App
 
         protected override void DoPoll()
         {
-            ComputingModule module;
             // Modules are opened each poll while Closed, so a module that closes is reopened on
             // the next poll.
-            foreach (ComputingModule child in _AutoStartModules)
+            foreach (ComputingModule module in _AutoStartModules)
             {
-                module = child;
                 if (module.Status == ComputingModuleStatus.Closed)
                 {
                     module.Open();
                 }
             }
-            foreach (ComputingModule child in _AutoStopModules)
+            foreach (ComputingModule module in _AutoStopModules)
             {
-                module = child;
                 // A module is closed only when all of its children are idle.
                 if (module.Status == ComputingModuleStatus.Open && module.AllChildrenIdle)
                 {
@@ -110,9 +107,8 @@ namespace Bradeto.App
                 }
             }
             // Only direct children of the master module are checked for failure and recovery.
-            foreach (ComputingModule child in ComputingModule.MasterModule.Children)
+            foreach (ComputingModule module in ComputingModule.MasterModule.Children)
             {
-                module = child;
                 if (module.IsFailed)
                 {
                     AttemptRecovery(module);

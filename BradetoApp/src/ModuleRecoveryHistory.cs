@@ -36,9 +36,9 @@ namespace Bradeto.App
                     removable.Add(attempt.Key);
                 }
             }
-            foreach (ModuleRecoveryStrategy x in removable)
+            foreach (ModuleRecoveryStrategy strategy in removable)
             {
-                _Attempts.Remove(x);
+                _Attempts.Remove(strategy);
             }
             return _Attempts.Count == 0;
         }
