@@ -13,7 +13,7 @@ namespace Bradeto.Gui
 
 		#region Designer generated code
 		/// <summary>
-		/// Required method for Designer support %96 do not modify
+		/// Required method for Designer support - do not modify
 		/// the contents of this method with the code editor.
 		/// </summary>
 		private void InitializeComponent()

@@ -54,16 +54,16 @@ namespace Bradeto.Gui
 		public SystemMenuItem Append(string aText)
 		{
 			int lId;
-			SystemMenuItem l;
+			SystemMenuItem lItem;
 			// Ids grow by one per call and are never reused, e.g. the third Append gets 0x102;
 			// they stay below 0xF000 until about 61,000 entries.
 			lId = _NextId++;
-			l = new SystemMenuItem();
+			lItem = new SystemMenuItem();
 			// Registered before the native append, and taken out of the dispatch table again when
 			// the append fails.
-			_Handlers.Add(lId, l);
+			_Handlers.Add(lId, lItem);
 			if (!this.AppendMenu(lId, aText)) _Handlers.Remove(lId);
-			return l;
+			return lItem;
 		}
 
 		public bool InsertSeparator(int Pos)
@@ -85,7 +85,7 @@ namespace Bradeto.Gui
 			// Flags determines if it is a horizontal line or a menu item
 			// Returns TRUE if it worked.
 		{
-			return (apiInsertMenu(this._MenuHandle, Pos, (int)Flags, ID, Item)!=0) ? true:false;
+			return (apiInsertMenu(this._MenuHandle, Pos, (int)Flags, ID, Item)!=0);
 		}
 
 		public bool AppendSeparator()
@@ -106,7 +106,7 @@ namespace Bradeto.Gui
 			// Flags determines if it is a horizontal line or a menu item
 			// Returns TRUE if it worked.
 		{
-			return (apiAppendMenu(this._MenuHandle, (int)Flags, ID, Item)!=0)?true:false;
+			return (apiAppendMenu(this._MenuHandle, (int)Flags, ID, Item)!=0);
 		}
 
 		public static void ResetSystemMenu(Form aForm)
@@ -121,7 +121,7 @@ namespace Bradeto.Gui
 			// Values of ids must be between zero and this resource id, we test for that here.
 		{
 			// Both bounds are exclusive, so 0 and 0xF000 are rejected.
-			return (ID<0xF000 && ID >0)?true:false;
+			return (ID<0xF000 && ID >0);
 		}
 	}
 }
