@@ -20,7 +20,7 @@ namespace MacNs
 
             // Sized by the length SendARP reports, so shorter hardware addresses give fewer
             // segments.
-            string[] lMacSegments = new string[(int)lOutDataLength];
+            string[] lMacSegments = new string[lOutDataLength];
             for (int i = 0; i < lOutDataLength; i++)
             {
                 lMacSegments[i] = lOutData[i].ToString("X2");
