@@ -12,7 +12,7 @@ namespace DiagnosticExplorer.Test
     /// PropertyBag, and which description and category each entry gets.
     /// </summary>
     [TestFixture]
-    public class DiagnosticManagerTest2
+    public class DiagnosticManagerBrowsableTest
     {
         /// <summary>
         /// Covers each mix of Browsable and PropertyAttribute. Per TestBrowsable, Browsable(false)

@@ -553,7 +553,7 @@ namespace DiagnosticExplorer.Test
         }
 
         [Test]
-        public void TextCollectionsWithCategoryProp()
+        public void TestCollectionsWithCategoryProp()
         {
             MyCollectionPropertiesWithCategoryProp coll = new MyCollectionPropertiesWithCategoryProp()
             {
@@ -585,7 +585,7 @@ namespace DiagnosticExplorer.Test
         }
 
         [Test]
-        public void TextCollectionsWithCategoryAndCategoryProp()
+        public void TestCollectionsWithCategoryAndCategoryProp()
         {
             MyCollectionPropertiesWithCatAndCatProp coll = new MyCollectionPropertiesWithCatAndCatProp()
             {
